@@ -22,9 +22,9 @@ while (!Engine.quit && (line = Console.ReadLine()) != null)
 	}
 	else if (words[0] == "show") Levels.Show();
 	else if (race && words[0] == "dialog") Levels.ShowDialog(words[1], int.Parse(words[2]));
-	else if (!(race && words[0] == "hit" && Levels.Trigger("OnTriggerEnter", words[1]))
-		&& !(race && words[0] == "clear" && Levels.Trigger("OnTriggerExit", words[1]))
-		&& !Levels.Press(words[0]))
+	else if (!(race && words[0] is "hit" or "clear"
+		? Levels.Trigger(words[0] == "hit" ? "OnTriggerEnter" : "OnTriggerExit", words[1])
+		: Levels.Press(words[0])))
 	{
 		Console.WriteLine("Refused: '" + line + "' is no command or button of this level.");
 		continue;
@@ -46,10 +46,14 @@ public static class Levels
 		new[] { "onResumeUp", "onRestartUp", "onMainMenuUp" },
 	};
 
+	static Levels()
+	{
+		Engine.levels = new (string, Action)[] { ("MainMenu", MainMenu), ("Selection", Selection), ("Race", Race) };
+	}
+
 	/// <summary>Loads the level and runs its first frame.</summary>
 	public static void Load(int level)
 	{
-		Engine.levels = new (string, Action)[] { ("MainMenu", MainMenu), ("Selection", Selection), ("Race", Race) };
 		Engine.Load(level);
 		Engine.Frame(Step);
 	}
@@ -57,7 +61,7 @@ public static class Levels
 	/// <summary>Frames for that many seconds of play.</summary>
 	public static void Wait(float seconds)
 	{
-		for (int i = 0; i < Math.Round(seconds / Step); i++) Engine.Frame(Step);
+		for (int frames = (int)Math.Round(seconds / Step); frames > 0; frames--) Engine.Frame(Step);
 	}
 
 	static void MainMenu()

@@ -123,11 +123,13 @@ public static class Levels
 		GameObject.Find("DialogBox").AddComponent<DialogAnim>();
 	}
 
-	/// <summary>The physics' part: the message, with the named object's Collider, to the other objects.</summary>
+	/// <summary>The physics' part: a frame of driving, so that a contact comes while the race runs, then the message,
+	/// with the named object's Collider, to the other objects.</summary>
 	public static bool Trigger(string message, string name)
 	{
 		var hit = GameObject.Find(name)?.GetComponent<Collider>();
 		if (hit == null) return false;
+		Engine.Frame(Step);
 		foreach (var o in Engine.objects.ToArray()) if (o.activeSelf && o != hit.gameObject) o.SendMessage(message, hit);
 		return true;
 	}

@@ -213,7 +213,7 @@ public class SelectionScript : MonoBehaviour {
         {
             lockSprite.SetActive(false);
             UnlockText.SetActive(true);
-            NextBtn.SetActive(true);
+            NextBtn.SetActive(!isVehicleSelected);
             buyBtn.SetActive(false);
         }
 
@@ -240,6 +240,7 @@ public class SelectionScript : MonoBehaviour {
     {
 
         GameManager.Instance.selectedCar = counter;
+        counter = 1;
         isVehicleSelected = true;
     }
 

@@ -15,6 +15,7 @@ public class waypoints : MonoBehaviour {
 	public Vector3 fwd;
 	public Transform[] wheelCollders;
 	bool isMov;
+	int carsInFront;
 
 	void Start () {
 		isMov = true;
@@ -48,13 +49,14 @@ public class waypoints : MonoBehaviour {
 			target[waypoint].gameObject.SetActive(true);
 		}else if ((c.collider.gameObject.name.Contains("Car")) || (c.collider.gameObject.name.Contains("Body"))) {
 			Debug.Log ("Car_2 collides");
+			carsInFront++;
 			isMov = false;
 		}
 	}
 
 	void OnTriggerExit(Collider c){
 		if ((c.collider.gameObject.name.Contains("Car")) || (c.collider.gameObject.name.Contains("Body"))) {			
-			isMov = true;
+			isMov = --carsInFront <= 0;
 		}
 	}
 

@@ -215,7 +215,7 @@ public class JobTests
 		Press("NextButtonUp");
 		Assert.Equal(2, GameManager.Instance.selectedCar);
 		Assert.True(Shown("Play") && Shown("TrackSelection"));
-		Assert.False(Shown("VehicleSelection"));
+		Assert.False(Shown("VehicleSelection") || Shown("Next"));
 		Press("selectTrack1");
 		Press("selectTrack2");
 		Assert.True(Shown("Track2Overlap"));
@@ -227,6 +227,11 @@ public class JobTests
 		Assert.Equal(2, GameManager.Instance.selectedTrack);
 		Assert.Equal(2, GameManager.Instance.selectedCar);
 		Assert.Contains("analytics event PlayButtonUp", log.ToString());
+		Levels.Load(1);
+		Press("FRBtnUp");
+		Press("NextButtonUp");
+		Press("PlayButtonUp");
+		Assert.Equal(1, GameManager.Instance.selectedTrack);
 	}
 
 	[Fact]

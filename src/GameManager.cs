@@ -7,9 +7,9 @@ public class GameManager
 
     private static GameManager instance;
 
-    public UnityEngine.AndroidJavaClass adTest;
+    public AndroidJavaClass adTest;
 
-    public UnityEngine.Camera camera;
+    public Camera camera;
 
     public int mainMenuAdsCounter;
     public int finalSceneAdsCounter;

@@ -31,7 +31,7 @@ public class SelectionScript : MonoBehaviour {
         BKBtn = GameObject.Find("BKCar");
         FRBtn = GameObject.Find("FrCar");
         lockSprite = GameObject.Find("Locked");
-        NextBtn = GameObject.Find("Next"); ;
+        NextBtn = GameObject.Find("Next");
         playBtn = GameObject.Find("Play");
         buyBtn = GameObject.Find("StoreBtn");
 

@@ -21,8 +21,8 @@ public class MainMenuScript : MonoBehaviour
 		isMainMenuEnable = true;
 		ExitDialog.SetActive (false);
 		RateUs.SetActive (false);
-		int key = PlayerPrefs.GetInt ("rating_dialog", 0);
-		PlayerPrefs.SetInt ("rating_dialog", key + 1);
+		int visitCount = PlayerPrefs.GetInt ("rating_dialog", 0);
+		PlayerPrefs.SetInt ("rating_dialog", visitCount + 1);
 		// The counter goes up by one on every menu start, so the prompt shows on every seventh
 		// visit, e.g. counts 7, 14, 21.
 		if ((PlayerPrefs.GetInt ("rating_dialog", 0) % 7) == 0) {

@@ -4,13 +4,13 @@ public class LockInApps : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        if (!PlayerPrefsX.GetBool("isFirstTime", false))
+        if (!PlayerPrefsX.GetBool(AppConstants.IS_FIRST_TIME, false))
         {
-            PlayerPrefsX.SetBool("isFirstTime", true);
+            PlayerPrefsX.SetBool(AppConstants.IS_FIRST_TIME, true);
             PlayerPrefsX.SetBool("tr_marshcar", false);
             PlayerPrefsX.SetBool("tr_hummercar", false);
             PlayerPrefsX.SetBool("unlock_remove_ads", false);
-            PlayerPrefs.SetInt("rating_dialog", 0);
+            PlayerPrefs.SetInt(AppConstants.RATING_DIALOG, 0);
         }
     }   
 }

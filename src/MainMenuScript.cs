@@ -21,11 +21,11 @@ public class MainMenuScript : MonoBehaviour
 		isMainMenuEnable = true;
 		ExitDialog.SetActive (false);
 		RateUs.SetActive (false);
-		int visitCount = PlayerPrefs.GetInt ("rating_dialog", 0);
-		PlayerPrefs.SetInt ("rating_dialog", visitCount + 1);
+		int visitCount = PlayerPrefs.GetInt (AppConstants.RATING_DIALOG, 0);
+		PlayerPrefs.SetInt (AppConstants.RATING_DIALOG, visitCount + 1);
 		// The counter goes up by one on every menu start, so the prompt shows on every seventh
 		// visit, e.g. counts 7, 14, 21.
-		if ((PlayerPrefs.GetInt ("rating_dialog", 0) % 7) == 0) {
+		if ((PlayerPrefs.GetInt (AppConstants.RATING_DIALOG, 0) % 7) == 0) {
 			RateUs.SetActive (true);
 			// Clearing this flag makes the Race and Help buttons ignore input while a prompt is
 			// shown.
